@@ -103,6 +103,15 @@ public class Enemy : MonoBehaviour
     }
 
     private void FixedUpdate() {
+        // Knocked off the arena: counted once, then removed.
+        if(transform.position.y < -1) {
+            gameObject.SetActive(false);
+            GameManager.enemyToKill--;
+            GameManager.root.checkLevelProgress();
+            Destroy(gameObject);
+            return;
+        }
+
         // Stops only when there is no target and the level is still running; with a finished level
         // and no target the code carries on.
         if(target == null && !GameManager.LevelFinish) {

@@ -55,6 +55,7 @@ public class GameManager : MonoBehaviour
         Application.targetFrameRate = 60;
         root = this;
         currentLevel = PlayerPrefs.GetInt("currentLevel",0);
+        rb = player.gameObject.GetComponent<Rigidbody>();
         if(levelSelecting == true) {
             StartScreen.SetActive(false);
             // Hides the level the start screen had already shown before the selected one is
@@ -77,7 +78,6 @@ public class GameManager : MonoBehaviour
             InitLevel();
         }        
   
-        rb = player.gameObject.GetComponent<Rigidbody>();
     }
 
     private void Start() {

@@ -45,4 +45,16 @@ public class LevelButtonScript : MonoBehaviour
             cont_overlay.SetActive(true);
         }
     }
+
+    /// <summary>
+    /// The button's OnClick: plays this level from the level select unless it is locked.
+    /// </summary>
+    public void PlayLevel() {
+        if(level > PlayerPrefs.GetInt("userLevel",0)) {
+            return;
+        }
+        GameManager.currentPlayingLevel = level;
+        GameManager.leveltodisable = GameManager.currentLevel;
+        GameManager.root.StartLevelFrom();
+    }
 }
