@@ -47,10 +47,10 @@ public class LevelButtonScript : MonoBehaviour
     }
 
     /// <summary>
-    /// The button's OnClick: plays this level from the level select unless it is locked.
+    /// The button's OnClick: plays this level from the level select unless Awake showed it locked.
     /// </summary>
     public void PlayLevel() {
-        if(level > PlayerPrefs.GetInt("userLevel",0)) {
+        if(cont_Locked.activeSelf) {
             return;
         }
         GameManager.currentPlayingLevel = level;
