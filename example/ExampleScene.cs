@@ -227,7 +227,7 @@ public static class ExampleScene
         GameManager manager = GameManager.root;
         string state = Time.timeScale == 0f ? "paused" : GameManager.blockGame ? "blocked" : "playing";
         var panels = new[] { manager.StartScreen, manager.countDown, manager.turorial, manager.nextLevel, manager.NoMoreLevels, manager.coffeti, manager.pause_btn, manager.howtoplay, manager.sceneTransition };
-        return $"level {GameManager.currentPlayingLevel + 1} | enemies left {GameManager.enemyToKill} | {state} | shown: {string.Join(", ", panels.Where(p => p.activeSelf).Select(p => p.name))}";
+        return $"level {Array.FindIndex(manager.levels, l => l.activeSelf) + 1} | enemies left {GameManager.enemyToKill} | {state} | shown: {string.Join(", ", panels.Where(p => p.activeSelf).Select(p => p.name))}";
     }
 
     /// <summary>An object as the Inspector shows it: active, position, rotation, and each component's fields.</summary>
