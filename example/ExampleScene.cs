@@ -273,8 +273,8 @@ public static class ExampleScene
             case "move" when words.Length == 5 && a != null && numbers.Skip(1).All(float.IsFinite):
                 Move(a, new Vector3(numbers[1], numbers[2], numbers[3]));
                 return Status();
-            case "show" when Find(rest) != null:
-                return Show(Find(rest)) + "\n" + Status();
+            case "show" when Find(rest) is GameObject shown:
+                return Show(shown) + "\n" + Status();
             default:
                 return "unknown command or name: " + line;
         }
