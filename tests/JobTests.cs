@@ -205,15 +205,17 @@ public class JobTests : GameTest
     public void J15_EnemyBallKnocksThePlayerAndPushesACrate()
     {
         Play();
+        // Shoot's speed 5 + 4 x power gives back the power, and with it bouncePower 2 + 5 x power.
+        static float BouncePower(GameObject ball) => 2f + (ball.GetComponent<Rigidbody>().velocity.magnitude - 5f) / 4f * 5f;
         GameObject ball = NextShot(FirstEnemy);
-        float bouncePower = 2f + (ball.GetComponent<Rigidbody>().velocity.magnitude - 5f) / 4f * 5f;
+        float bouncePower = BouncePower(ball);
         ball.transform.position = Player.position + new Vector3(0f, 0f, 1f);
         Touch(ball, Player.gameObject);
         AssertNear(new Vector3(0f, 0f, -bouncePower), Player.GetComponent<Rigidbody>().velocity);
         Assert.True(Player.GetComponent<Animator>().GetBool("tookHit") && !ball.activeSelf && ball.transform.position == Vector3.zero);
         Assert.Contains(Engine.objects, o => o.name == "HitEffect" && o.activeSelf && o.transform.position == Player.position);
         ball = NextShot(FirstEnemy);
-        bouncePower = 2f + (ball.GetComponent<Rigidbody>().velocity.magnitude - 5f) / 4f * 5f;
+        bouncePower = BouncePower(ball);
         GameObject crate = Find("Crate");
         ball.transform.position = crate.transform.position + new Vector3(-1f, 0f, 0f);
         Touch(ball, crate);
