@@ -75,7 +75,10 @@ public class Bullet : MonoBehaviour
     void destroyBulletNoTimer()
     {
     	//destoy bullet where if it hit the wall or timer out or etc	
-        SparlTrail.SetActive(false);
+        if (SparlTrail != null)
+        {
+            SparlTrail.SetActive(false);
+        }
         gameObject.SetActive(false);
         transform.position = originalPosition;
         transform.rotation = originalRotation;

@@ -218,8 +218,11 @@ public class JobTests : GameTest
         bouncePower = BouncePower(ball);
         GameObject crate = Find("Crate");
         ball.transform.position = crate.transform.position + new Vector3(-1f, 0f, 0f);
+        // A shot without a sparkle trail is reset all the same.
+        ball.GetComponent<Bullet>().SparlTrail = null;
         Touch(ball, crate);
         AssertNear(new Vector3(bouncePower * 2f * 0.02f, 0f, 0f), crate.GetComponent<Rigidbody>().velocity);
+        Assert.False(ball.activeSelf);
     }
 
     [Fact]
