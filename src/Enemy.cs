@@ -71,6 +71,9 @@ public class Enemy : MonoBehaviour
     /// </summary>
     void UpdateTarget()
     {
+        if(target == null) {
+            return;
+        }
         float shortestDistance = Mathf.Infinity;
         float distanceToTarget = Vector3.Distance(transform.position, target.position);
         if (distanceToTarget < shortestDistance)
@@ -112,9 +115,7 @@ public class Enemy : MonoBehaviour
             return;
         }
 
-        // Stops only when there is no target and the level is still running; with a finished level
-        // and no target the code carries on.
-        if(target == null && !GameManager.LevelFinish) {
+        if(target == null) {
             return;
         }
 
