@@ -71,7 +71,8 @@ public class Enemy : MonoBehaviour
     /// </summary>
     void UpdateTarget()
     {
-        if(target == null) {
+        if (target == null)
+        {
             return;
         }
         float shortestDistance = Mathf.Infinity;
