@@ -99,7 +99,6 @@ public class Bullet : MonoBehaviour
             // Crates are pushed against the contact normal with twice the bouncePower that
             // characters get.
             Vector3 resultBulletForce = -(col.GetContact(0).normal.normalized) * (bouncePower * 2);
-            float bulletSpeed = crate.velocity.sqrMagnitude;
             ObjectPooler.instance.spawnFromPool("HitEffect", gameObject.transform.position, Quaternion.LookRotation(col.GetContact(0).normal));
             destroyBulletNoTimer();
             crate.AddForce(resultBulletForce);
@@ -116,7 +115,6 @@ public class Bullet : MonoBehaviour
             // player. Knockback replaces the target's velocity instead of adding to it.
             Vector3 resultBulletForce = -col.GetContact(0).normal.normalized * bouncePower;
             Rigidbody target = col.gameObject.GetComponent<Rigidbody>();
-            float bulletSpeed = target.velocity.sqrMagnitude;
             target.velocity = new Vector3(resultBulletForce.x, resultBulletForce.y, resultBulletForce.z);
             destroyBulletNoTimer();
 

@@ -53,7 +53,6 @@ public class BulletScript : MonoBehaviour
             // bouncePower.
             Vector3 dir = -col.GetContact(0).normal.normalized * bouncePower;
             Rigidbody rigidbdy =  col.gameObject.GetComponent<Rigidbody>();
-            float newSpeed =  rigidbdy.velocity.sqrMagnitude;
             
             // The hit body's velocity is replaced, not added to, so earlier motion is discarded.
             rigidbdy.velocity = new Vector3(dir.x, dir.y, dir.z);
