@@ -115,7 +115,7 @@ public class Bullet : MonoBehaviour
             // player. Knockback replaces the target's velocity instead of adding to it.
             Vector3 resultBulletForce = -col.GetContact(0).normal.normalized * bouncePower;
             Rigidbody target = col.gameObject.GetComponent<Rigidbody>();
-            target.velocity = new Vector3(resultBulletForce.x, resultBulletForce.y, resultBulletForce.z);
+            target.velocity = resultBulletForce;
             destroyBulletNoTimer();
 
             ObjectPooler.instance.spawnFromPool("HitEffect", col.transform.position, Quaternion.LookRotation(col.GetContact(0).normal));

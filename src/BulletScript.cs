@@ -55,7 +55,7 @@ public class BulletScript : MonoBehaviour
             Rigidbody rigidbdy =  col.gameObject.GetComponent<Rigidbody>();
             
             // The hit body's velocity is replaced, not added to, so earlier motion is discarded.
-            rigidbdy.velocity = new Vector3(dir.x, dir.y, dir.z);
+            rigidbdy.velocity = dir;
             destroyBulletNoTimer();
 
 

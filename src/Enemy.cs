@@ -150,7 +150,7 @@ public class Enemy : MonoBehaviour
                 shootStarted = false;
                 isShooting = true;
             } else if(isShooting) {
-                bulletGo.gameObject.layer = 12; // stop colliding with enemies
+                bulletGo.layer = 12; // stop colliding with enemies
                 chargeBall = Time.time - pressStart;
                 if(chargeBall > 1) {
                     chargeBall = 1;
@@ -163,7 +163,7 @@ public class Enemy : MonoBehaviour
                 // charging again.
                 if(chargeBall > targetCharge) {
                     isShooting = false;
-                    bulletGo.GetComponent<Bullet>().Shoot(chargeBall * 1f, transform.forward.normalized);
+                    bulletGo.GetComponent<Bullet>().Shoot(chargeBall, transform.forward.normalized);
                     StartCoroutine(startShoot(shootInterval));
                 }
             }

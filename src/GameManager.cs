@@ -194,9 +194,8 @@ public class GameManager : MonoBehaviour
         
         // spawn player
         Transform spawnPoint = levels[currentPlayingLevel].transform.Find("spawnPoint");
-        player.transform.position = new Vector3(spawnPoint.position.x,spawnPoint.position.y,spawnPoint.position.z);
-        Quaternion relRot = Quaternion.Euler(0,0,0);
-        player.transform.rotation = relRot;
+        player.transform.position = spawnPoint.position;
+        player.transform.rotation = Quaternion.Euler(0,0,0);
         // First spawn position is kept as the respawn point; a level spawning at exactly the
         // origin would be taken again later.
         if(prevPos == Vector3.zero) {
@@ -291,8 +290,7 @@ public class GameManager : MonoBehaviour
         rb.constraints = RigidbodyConstraints.None;
         // Clears constraints then locks rotation only, so position is freed.
         rb.constraints = RigidbodyConstraints.FreezeRotation;
-        Quaternion relRot = Quaternion.Euler(0,0,0);
-        player.transform.rotation = relRot;
+        player.transform.rotation = Quaternion.Euler(0,0,0);
         player.gameObject.SetActive(true);
         pause_btn.SetActive(true);
     }
