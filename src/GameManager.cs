@@ -254,18 +254,18 @@ public class GameManager : MonoBehaviour
             Time.timeScale = 1f;
             // tab is cleared 0.2 seconds after unpausing, so the unpause click can be told apart
             // from gameplay input.
-            Invoke("Lol",0.2f);
+            Invoke("ClearTab",0.2f);
         } else {
             
             blockGame = true;
             pause_btn.SetActive(false);
             Time.timeScale = 0f;
             tab = true;
-            CancelInvoke("Lol");
+            CancelInvoke("ClearTab");
         }
     }
 
-    private void Lol() {
+    private void ClearTab() {
         tab = false;
     }
 
